@@ -10,7 +10,7 @@ namespace SWMemReleaseDW
     /// Workflow task that trims SLDWORKS memory when it exceeds a limit read from a project
     /// constant.
     /// </summary>
-    [TaskAttribute("Release SolidWorks Memory on fly", "embedded://DriveWorks.Belvotra.SGP_T1.Puzzle-16x16.png", "Service PowerPack Zallalin")]
+    [TaskAttribute("Release SolidWorks Memory on fly", "embedded://SWMemReleaseDW.Puzzle-16x16.png", "Service PowerPack Zallalin")]
     public class MDSpecificationMacroTask_SWMemRelease : Task
     {
         #region "Var"

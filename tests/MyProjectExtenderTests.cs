@@ -1,0 +1,51 @@
+using Xunit;
+
+namespace SWMemReleaseDW.Tests
+{
+    /// <summary>
+    /// MyProjectExtender's text functions, called as the rules engine calls them.
+    /// </summary>
+    public class MyProjectExtenderTests
+    {
+        private readonly MyProjectExtender extender = new MyProjectExtender();
+
+        [Fact]
+        public void FindExGivesTheFirstIndexFromTheStartOrAGivenPosition()
+        {
+            Assert.Equal(1, this.extender.FindEx("b", "abcb"));
+            Assert.Equal(3, this.extender.FindEx("b", "abcb", 2));
+        }
+
+        [Fact]
+        public void FindBetweenExGivesTheTextBetweenTheMarkers()
+        {
+            Assert.Equal("b", this.extender.FindBetweenEx("a[b]c", "[", "]"));
+        }
+
+        [Fact]
+        public void FindBetweenExGivesEmptyTextWhenAMarkerIsMissing()
+        {
+            Assert.Equal("", this.extender.FindBetweenEx("a[b c", "[", "]"));
+        }
+
+        [Fact]
+        public void FindBetweenExWithFlagsIncludesTheMarkersAsked()
+        {
+            Assert.Equal("[b]", this.extender.FindBetweenEx("a[b]c", "[", "]", true, true));
+            Assert.Equal("b]", this.extender.FindBetweenEx("a[b]c", "[", "]", false, true));
+        }
+
+        [Fact]
+        public void FindBetweenEx2SearchesWithinTheGivenWindows()
+        {
+            Assert.Equal("<d>", this.extender.FindBetweenEx2("<a>b<d>e", "<", ">", 3, 3, 2, true, true));
+        }
+
+        [Fact]
+        public void FlaggedOverloadsGiveTheExceptionsTextOnFailure()
+        {
+            Assert.Contains("ArgumentOutOfRangeException", this.extender.FindBetweenEx("a[b c", "[", "]", false, false));
+            Assert.Contains("ArgumentOutOfRangeException", this.extender.FindBetweenEx2("a[b]c", "[", "]", 9, 1, 1));
+        }
+    }
+}
