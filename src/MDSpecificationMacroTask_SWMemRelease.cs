@@ -34,9 +34,6 @@ namespace SWMemReleaseDW
             // The property value is used as the constant's name to look up.
             if (ctx.Project.Constants.TryGetConstant(this.SWMemoryLimit.Value, out constant))
             {
-                // Overwrites the constant with its own name, so the limit parsed next is that
-                // name; a non-numeric name makes Convert throw out of Execute.
-                constant.Value = this.SWMemoryLimit.Value;
                 //Convert the string memory limit to int
                 long _SWMemoryLimit = Convert.ToInt64(constant.Value);
                 string result_SW_Mem_Release = "";
