@@ -3,11 +3,37 @@ using Xunit;
 namespace SWMemReleaseDW.Tests
 {
     /// <summary>
-    /// MyProjectExtender's text functions, called as the rules engine calls them.
+    /// MyProjectExtender's rule functions, called as the rules engine calls them.
     /// </summary>
     public class MyProjectExtenderTests
     {
         private readonly MyProjectExtender extender = new MyProjectExtender();
+
+        [Fact]
+        public void GetSolidWorksCurrentMemoryUsageGivesKilobytesWhileSolidWorksRuns()
+        {
+            using (new SolidWorksStandIn())
+            {
+                long kilobytes;
+                Assert.True(long.TryParse(this.extender.GetSolidWorksCurrentMemoryUsage(), out kilobytes));
+            }
+        }
+
+        [Fact]
+        public void ReleaseSolidWorksMemoryTellsThatSolidWorksIsNotRunning()
+        {
+            Assert.Equal("SolidWorks is not running!", this.extender.ReleaseSolidWorksMemory(1000));
+            Assert.Equal("SolidWorks is not running!", this.extender.ReleaseSolidWorksMemory());
+        }
+
+        [Fact]
+        public void ReleaseSolidWorksMemoryReleasesNothingBelowTheLimit()
+        {
+            using (new SolidWorksStandIn())
+            {
+                Assert.Equal("Current SW_Mem < SW_Mem to release!", this.extender.ReleaseSolidWorksMemory(int.MaxValue));
+            }
+        }
 
         [Fact]
         public void FindExGivesTheFirstIndexFromTheStartOrAGivenPosition()
