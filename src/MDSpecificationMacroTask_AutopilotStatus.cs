@@ -68,8 +68,8 @@ namespace SWMemReleaseDW
                     }
                 }
 
-                // Status is appended with no separator; an unknown status still sets Success.
-                this.SetState(NodeExecutionState.Success, "The constant value was successfully set" + agentStatus_str);
+                // Status is appended with no separator; an unknown status sets Failed.
+                this.SetState(agentStatus is null ? NodeExecutionState.Failed : NodeExecutionState.Success, "The constant value was successfully set" + agentStatus_str);
             }
 
             else

@@ -37,6 +37,7 @@ namespace SWMemReleaseDW.Tests
         {
             var task = this.Run(new MDSpecificationMacroTask_AutopilotStatus(), "AutoPilot Name", "CAD03");
 
+            Assert.Equal(NodeExecutionState.Failed, task.State);
             Assert.EndsWith("#ERROR! Autopilot agent status is unknown. agentStatus=null", task.Message);
         }
 
