@@ -268,9 +268,13 @@ namespace SWMemReleaseDW
             try
             {
                 int Start, End;
-                // No presence check: a missing start gives -1 + length, so the search silently
-                // starts near the beginning.
-                Start = FullText.IndexOf(StartString) + StartString.Length;
+                // A missing start or end marker lands in the catch.
+                Start = FullText.IndexOf(StartString);
+                if (Start == -1)
+                {
+                    throw new ArgumentException("The START text was not found.", nameof(StartString));
+                }
+                Start += StartString.Length;
                 End = FullText.IndexOf(EndString, Start);
                 return (IncludeStartString ? StartString : "") + FullText.Substring(Start, End - Start) +
                        (IncludeEndString ? EndString : "");

@@ -71,6 +71,7 @@ namespace SWMemReleaseDW.Tests
         public void FlaggedOverloadsGiveTheExceptionsTextOnFailure()
         {
             Assert.Contains("ArgumentOutOfRangeException", this.extender.FindBetweenEx("a[b c", "[", "]", false, false));
+            Assert.Contains("The START text was not found.", this.extender.FindBetweenEx("ab]c", "[", "]", false, false));
             Assert.Contains("ArgumentOutOfRangeException", this.extender.FindBetweenEx2("a[b]c", "[", "]", 9, 1, 1));
         }
     }
