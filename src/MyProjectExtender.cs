@@ -310,11 +310,24 @@ namespace SWMemReleaseDW
             try
             {
                 int Start, End;
-                // countStart and countEnd are character counts limiting each search window, not
-                // occurrence numbers.
-                Start = FullText.IndexOf(StartString, startIndexStart, countStart) + StartString.Length;
+                // countStart and countEnd are occurrence numbers: the countStart-th START text from
+                // startIndexStart, then the countEnd-th END text after it.
+                Start = FullText.IndexOf(StartString, startIndexStart);
+                for (int i = 1; i < countStart && Start != -1; i++)
+                {
+                    Start = FullText.IndexOf(StartString, Start + StartString.Length);
+                }
+                if (Start == -1)
+                {
+                    throw new ArgumentException("The START text was not found.", nameof(StartString));
+                }
+                Start += StartString.Length;
                 // The end search begins right after the start marker, so markers cannot overlap.
-                End = FullText.IndexOf(EndString, Start, countEnd);
+                End = FullText.IndexOf(EndString, Start);
+                for (int i = 1; i < countEnd && End != -1; i++)
+                {
+                    End = FullText.IndexOf(EndString, End + EndString.Length);
+                }
                 return (IncludeStartString ? StartString : "") + FullText.Substring(Start, End - Start) +
                        (IncludeEndString ? EndString : "");
             }

@@ -62,9 +62,10 @@ namespace SWMemReleaseDW.Tests
         }
 
         [Fact]
-        public void FindBetweenEx2SearchesWithinTheGivenWindows()
+        public void FindBetweenEx2GivesTheTextBetweenTheGivenInstances()
         {
-            Assert.Equal("<d>", this.extender.FindBetweenEx2("<a>b<d>e", "<", ">", 3, 3, 2, true, true));
+            Assert.Equal("<d>", this.extender.FindBetweenEx2("<a>b<d>e<f>", "<", ">", 0, 2, 1, true, true));
+            Assert.Equal("d>e<f", this.extender.FindBetweenEx2("<a>b<d>e<f>", "<", ">", 1, 1, 2));
         }
 
         [Fact]
