@@ -67,7 +67,7 @@ namespace SWMemReleaseDW
         /// <returns>Returns status=Reseased or Not Released or Error message. Pay attention to Capital letter!</returns>
         [Udf(true),
         FunctionInfo("Release SolidWorks (Active Private working Set) memory if it greater than set limit", "PowerPackZallalin")]
-        public string ReleaseSolidWorksMemory([ParamInfo("Set Memory limit (bytes)",
+        public string ReleaseSolidWorksMemory([ParamInfo("Set Memory limit (kilobytes)",
             "Set memory limit when to release SW memory used")] int SwMemSizetoRelease)
         {
             try
@@ -75,8 +75,7 @@ namespace SWMemReleaseDW
                 // Matches the process by name without extension; when two or more instances run,
                 // nothing is trimmed but success is still reported.
                 var swProcesses = Process.GetProcessesByName("SLDWORKS");
-                // Kilobytes, while the limit parameter says bytes; a limit of 2000000 therefore
-                // means about 2 GB, not 2 MB.
+                // Kilobytes, as is the limit: a limit of 2000000 means about 2 GB.
                 long CurrentSWMemoryWorkingSet = this.GetCurrentSWMemoryWorkingSet();
 
                 // Trimming happens only when strictly above the limit, while the "below" message
@@ -147,10 +146,10 @@ namespace SWMemReleaseDW
         /// <summary>
         /// Release SolidWorks (Active Private working Set) memory if it greater than set limit
         /// </summary>
-        /// <param name="SwMemSizetoRelease">Memory you wish to release in terms of byte</param>
+        /// <param name="SwMemSizetoRelease">Memory you wish to release in terms of kilobytes</param>
         /// <param name="extendErrorDescription">For debugging purposed only! Set to TRUE to extend error description!</param>
         [Udf(true), FunctionInfo("Release SolidWorks (Active Private working Set) memory if it greater than set limit", "PowerPackZallalin")]
-        public string ReleaseSolidWorksMemory([ParamInfo("Set Memory limit (bytes)",
+        public string ReleaseSolidWorksMemory([ParamInfo("Set Memory limit (kilobytes)",
             "Set memory limit when to release SW memory used")] int SwMemSizetoRelease, [ParamInfo("For debugging purposed only!", "Set to TRUE to extend error description!")] bool extendErrorDescription = false)
         {
             try
