@@ -77,7 +77,8 @@ namespace SWMemReleaseDW
             try
             {
                 var swProcesses = Process.GetProcessesByName("SLDWORKS");
-                long CurrentSWMemoryWorkingSet = this.GetCurrentSWMemoryWorkingSet();
+                // The counter has no SLDWORKS instance to read while SolidWorks is not running.
+                long CurrentSWMemoryWorkingSet = swProcesses.Length == 0 ? 0 : this.GetCurrentSWMemoryWorkingSet();
 
 
 
@@ -94,16 +95,16 @@ namespace SWMemReleaseDW
 
                     return "SolidWorks is not running!";
                 }
-                else if (CurrentSWMemoryWorkingSet < SwMemSizetoRelease)
+                else if (CurrentSWMemoryWorkingSet <= SwMemSizetoRelease)
                 {
                     return "Current SW_Mem < SW_Mem to release!";
                 }
 
                 return "SW Memory released";
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return "Exception occured in SWMemReleaseDW module! - Zallalin WSNBH";
+                return "Exception occured in SWMemReleaseDW module! - Zallalin WSNBH" + System.Environment.NewLine + ex.Message;
             }
         }
 
@@ -127,9 +128,9 @@ namespace SWMemReleaseDW
                 }
                 return "SW Memory released";
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return "Exception occured in SWMemReleaseDW module! - Zallalin WSNBH";
+                return "Exception occured in SWMemReleaseDW module! - Zallalin WSNBH" + System.Environment.NewLine + ex.Message;
             }
         }
 
@@ -143,9 +144,15 @@ namespace SWMemReleaseDW
             pc.CategoryName = "Process";
             pc.CounterName = "Working Set - Private";
             pc.InstanceName = "SLDWORKS";
-            toReturn = Convert.ToInt64(pc.NextValue()) / (int)1024;
-            pc.Close();
-            pc.Dispose();
+            try
+            {
+                toReturn = Convert.ToInt64(pc.NextValue()) / (int)1024;
+            }
+            finally
+            {
+                pc.Close();
+                pc.Dispose();
+            }
             return toReturn;
         }
 
