@@ -78,8 +78,8 @@ namespace SWMemReleaseDW
                 // Kilobytes, as is the limit: a limit of 2000000 means about 2 GB.
                 long CurrentSWMemoryWorkingSet = this.GetCurrentSWMemoryWorkingSet();
 
-                // Trimming happens only when strictly above the limit, while the "below" message
-                // needs strictly below, so equal values report success without trimming.
+                // Trimming happens only when strictly above the limit; at or below it the "below"
+                // message is returned.
                 if (swProcesses.Length == 1 && CurrentSWMemoryWorkingSet > SwMemSizetoRelease)
                 {
                     // Nudging the working-set bounds makes Windows trim the process's working set.
@@ -97,7 +97,7 @@ namespace SWMemReleaseDW
 
                     return "SolidWorks is not running!";
                 }
-                else if (CurrentSWMemoryWorkingSet < SwMemSizetoRelease)
+                else if (CurrentSWMemoryWorkingSet <= SwMemSizetoRelease)
                 {
                     return "Current SW_Mem < SW_Mem to release!";
                 }
@@ -169,7 +169,7 @@ namespace SWMemReleaseDW
 
                     return "SolidWorks is not running!";
                 }
-                else if (CurrentSWMemoryWorkingSet < SwMemSizetoRelease)
+                else if (CurrentSWMemoryWorkingSet <= SwMemSizetoRelease)
                 {
                     return "Current SW_Mem < SW_Mem to release!";
                 }
@@ -203,9 +203,15 @@ namespace SWMemReleaseDW
             pc.InstanceName = "SLDWORKS";
             // First NextValue call on a fresh counter; the value is whatever the counter reports
             // at that moment.
-            toReturn = Convert.ToInt64(pc.NextValue()) / (int)1024;
-            pc.Close();
-            pc.Dispose();
+            try
+            {
+                toReturn = Convert.ToInt64(pc.NextValue()) / (int)1024;
+            }
+            finally
+            {
+                pc.Close();
+                pc.Dispose();
+            }
             return toReturn;
         }
 
@@ -240,8 +246,7 @@ namespace SWMemReleaseDW
             "The text string START")] string strStart, [ParamInfo("Text to Find End",
             "The text string END")] string strEnd)
         {
-            // Both markers must occur somewhere, but the end is searched only after the start, so
-            // an end that appears only earlier gives End = -1 and Substring throws.
+            // Both markers must occur, the end after the start; else the result is empty.
             if (strSource.Contains(strStart) && strSource.Contains(strEnd))
             {
                 int Start, End;
@@ -249,7 +254,7 @@ namespace SWMemReleaseDW
                 // 3, result "b".
                 Start = strSource.IndexOf(strStart, 0) + strStart.Length;
                 End = strSource.IndexOf(strEnd, Start);
-                return strSource.Substring(Start, End - Start);
+                return End == -1 ? "" : strSource.Substring(Start, End - Start);
             }
             else
                 return "";
