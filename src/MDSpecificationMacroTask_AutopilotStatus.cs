@@ -12,15 +12,15 @@ namespace SWMemReleaseDW
     {
         #region "Var"
 
-            private FlowProperty<string> MyName { get; }
-            private FlowProperty<string> MyValue { get; }
+        private FlowProperty<string> MyName { get; }
+        private FlowProperty<string> MyValue { get; }
 
-            private FlowProperty<string> AutoPilotName { get; }
+        private FlowProperty<string> AutoPilotName { get; }
         #endregion
 
         #region "Constructor"
 
-            public MDSpecificationMacroTask_AutopilotStatus()
+        public MDSpecificationMacroTask_AutopilotStatus()
         {
             // Registered but never read by Execute.
             this.MyName = this.Properties.RegisterStringProperty("Name-zallalin", "Name of the constant to set.-zallalin"); 
