@@ -218,24 +218,24 @@ namespace SWMemReleaseDW
         [Udf(true),
         FunctionInfo("Reports the zero-based index fo the first occurrence of the specified string.\n Returns: The zero-based index postion of value if that string is found, or -1 it is not. If value is string.Empty, the return value is 0. Case sensitive", "PowerPackZallalin")]
         public int FindEx([ParamInfo("Text to Find",
-            "The text string to search for")] string val1, [ParamInfo("Text to search in",
-            "The text string containing the text that is being searched for.")] string val2)
+            "The text string to search for")] string textToFind, [ParamInfo("Text to search in",
+            "The text string containing the text that is being searched for.")] string textToSearchIn)
         {
-            // Ordinal-by-culture, case-sensitive search; empty val1 gives 0, null val2 throws to
-            // the rules engine.
-            var toReturn = val2.IndexOf(val1);
+            // Culture-sensitive, case-sensitive search; empty textToFind gives 0, null textToSearchIn
+            // throws to the rules engine.
+            var toReturn = textToSearchIn.IndexOf(textToFind);
 
             return toReturn;
         }
 
         [Udf(true)]
         public int FindEx([ParamInfo("Text to Find",
-            "The text string to search for")] string val1, [ParamInfo("Text to search in",
-            "The text string containing the text that is being searched for.")] string val2, [ParamInfo("Start Position",
-            "Character postion at which to start the search.")] int val3)
+            "The text string to search for")] string textToFind, [ParamInfo("Text to search in",
+            "The text string containing the text that is being searched for.")] string textToSearchIn, [ParamInfo("Start Position",
+            "Character postion at which to start the search.")] int startPosition)
         {
-            // val3 outside 0..val2.Length throws ArgumentOutOfRangeException.
-            var toReturn = val2.IndexOf(val1, val3);
+            // startPosition outside 0..textToSearchIn.Length throws ArgumentOutOfRangeException.
+            var toReturn = textToSearchIn.IndexOf(textToFind, startPosition);
 
             return toReturn;
         }
