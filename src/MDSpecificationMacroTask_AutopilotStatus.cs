@@ -34,7 +34,6 @@ namespace SWMemReleaseDW
 
         protected override void Execute(SpecificationContext ctx)
         {
-            Project p = ctx.Project;
             // Empty name fails the task; null is not equal to "" and would reach GetAgentStatus.
             if (this.AutoPilotName.Value != "")
             {
@@ -74,7 +73,7 @@ namespace SWMemReleaseDW
 
             else
             {
-                this.SetState(NodeExecutionState.Failed, "The constant '" + (this.AutoPilotName.Value) + "' does not exist.");
+                this.SetState(NodeExecutionState.Failed, "The constant '" + this.AutoPilotName.Value + "' does not exist.");
             }
 
 

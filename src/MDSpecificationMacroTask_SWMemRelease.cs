@@ -48,19 +48,15 @@ namespace SWMemReleaseDW
                     result_SW_Mem_Release = Set_SLDWORKS_WorkingSet(_SWMemoryLimit);
                 }
 
-                string ret = "Unknown";
-
                 // Only this exact string counts as success; "below limit" is reported as Failed.
                 if (result_SW_Mem_Release == "SW Memory released")
                 {
-                    ret = result_SW_Mem_Release;
-                    this.SetState(NodeExecutionState.Success, "The SW Mem Release process was successfully:" + ret);
+                    this.SetState(NodeExecutionState.Success, "The SW Mem Release process was successfully:" + result_SW_Mem_Release);
 
                 }
                 else
                 {
-                    ret = result_SW_Mem_Release;
-                    this.SetState(NodeExecutionState.Failed, "The SW Mem Release process was NOT successfully:" + ret);
+                    this.SetState(NodeExecutionState.Failed, "The SW Mem Release process was NOT successfully:" + result_SW_Mem_Release);
                 }
 
             }
@@ -146,7 +142,7 @@ namespace SWMemReleaseDW
             pc.InstanceName = "SLDWORKS";
             try
             {
-                toReturn = Convert.ToInt64(pc.NextValue()) / (int)1024;
+                toReturn = Convert.ToInt64(pc.NextValue()) / 1024;
             }
             finally
             {

@@ -205,7 +205,7 @@ namespace SWMemReleaseDW
             // at that moment.
             try
             {
-                toReturn = Convert.ToInt64(pc.NextValue()) / (int)1024;
+                toReturn = Convert.ToInt64(pc.NextValue()) / 1024;
             }
             finally
             {
